@@ -1,0 +1,11 @@
+namespace MasterPiece
+{
+    /// <summary>
+    /// Normal is value 0 and therefore the default state.
+    /// </summary>
+    public enum LillyPadState
+    {
+        Normal,
+        PlayerPad
+    }
+}
