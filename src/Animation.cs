@@ -9,7 +9,15 @@ namespace MasterPiece
     {
         None,
         FrogArm_Throw1,
-        FrogArm_Throw2
+        FrogArm_Throw2,
+        FrogLegs_Idle1,
+        FrogLegs_Idle2,
+        FrogLegs_Run1,
+        FrogLegs_Run2,
+        FrogLegs_Jump1,
+        FrogLegs_Jump2,
+        FrogLegs_Emote1,
+        FrogLegs_Emote2
     }
 
     public delegate void AnimationCallback(Animation animation);

@@ -7,15 +7,6 @@ namespace MasterPiece
     /// <summary>
     /// Families of Camera State that describe how the camera will produce the view matrix
     /// </summary>
-    public enum CameraState
-    {
-        None,
-        Intro,
-        BackToIntro,
-        MoveToSelect,
-        Follow
-    }
-
     /// <summary>
     /// Camera class that produces the view of the 3D world.
     /// </summary>

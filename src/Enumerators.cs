@@ -7,6 +7,7 @@ namespace MasterPiece
 {
     public enum CameraState
     {
+        None,
         Follow,
         LevelEditor,
         Intro,
@@ -18,7 +19,8 @@ namespace MasterPiece
     public enum CreatureState
     {
         Normal,
-        Controlled
+        Controlled,
+        Uber
     }
 
     public enum DragonFlyState

@@ -167,16 +167,16 @@ namespace MasterPiece
         {
             if (!contentLoaded)
             {
-                fullMap = ScreenManager.Content.Load<Texture2D>(@"Textures\Map");
-                attackIcon = ScreenManager.Content.Load<Texture2D>(@"Textures\AttackMarker");
-                changeToAttack = ScreenManager.Content.Load<Texture2D>(@"Textures\ChangeToAttack");
-                congrats = ScreenManager.Content.Load<Texture2D>(@"Textures\Congrats");
-                trialOver = ScreenManager.Content.Load<Texture2D>(@"Textures\trialOver");
-                startBattle = ScreenManager.Content.Load<Texture2D>(@"Textures\WarRoomControls");
-                defeatControls = ScreenManager.Content.Load<Texture2D>(@"Textures\DefeatControls");
-                victory = ScreenManager.Content.Load<Texture2D>(@"Textures\Victory");
-                defeat = ScreenManager.Content.Load<Texture2D>(@"Textures\Defeat");
-                hsBG = ScreenManager.Content.Load<Texture2D>(@"Textures\HighScoresBG");
+                fullMap = ScreenManager.Content.Load<Texture2D>(@"Textures/Map");
+                attackIcon = ScreenManager.Content.Load<Texture2D>(@"Textures/AttackMarker");
+                changeToAttack = ScreenManager.Content.Load<Texture2D>(@"Textures/ChangeToAttack");
+                congrats = ScreenManager.Content.Load<Texture2D>(@"Textures/Congrats");
+                trialOver = ScreenManager.Content.Load<Texture2D>(@"Textures/trialOver");
+                startBattle = ScreenManager.Content.Load<Texture2D>(@"Textures/WarRoomControls");
+                defeatControls = ScreenManager.Content.Load<Texture2D>(@"Textures/DefeatControls");
+                victory = ScreenManager.Content.Load<Texture2D>(@"Textures/Victory");
+                defeat = ScreenManager.Content.Load<Texture2D>(@"Textures/Defeat");
+                hsBG = ScreenManager.Content.Load<Texture2D>(@"Textures/HighScoresBG");
                 contentLoaded = true;
                 half = new Vector2(attackIcon.Width / 2, attackIcon.Height / 2);
             }

@@ -105,7 +105,7 @@ namespace MasterPiece
         {
             if (Owner != null)
             {
-                if (Owner.Team == Team.Player)
+                if (Owner.Team != 1)
                 {
                     Socket_Weapon.RotationOffset = Matrix.CreateRotationY(MathHelper.ToRadians(180));
                 }
@@ -113,8 +113,8 @@ namespace MasterPiece
                 {
                     Socket_Weapon.RotationOffset = Matrix.Identity;
                 }
-                // Reattaching the current object applies the new rotation. Player pads turn the
-                // weapon 180 degrees.
+                // Reattaching the current object applies the new rotation. Toad pads turn the
+                // weapon 180 degrees, so it fires toward the players.
                 Socket_Weapon.AttachObject(Socket_Weapon.Object);
             }
         }

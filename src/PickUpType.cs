@@ -14,6 +14,7 @@ namespace MasterPiece
         Boomerang,
         Egg,
         Multiplier,
-        Tomahawk
+        Tomahawk,
+        LargeRipple
     }
 }

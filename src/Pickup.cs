@@ -6,18 +6,6 @@ using Microsoft.Xna.Framework.Content;
 
 namespace MasterPiece
 {
-    public enum PickUpType
-    {
-        None,
-        Torpedo,
-        Bomb,
-        MachineGun,
-        RocketLauncher,
-        Egg,
-        Multiplier,
-        LargeRipple
-    };
-
     public class PickUp : MechanicalObject
     {
         /// <summary>

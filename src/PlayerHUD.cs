@@ -94,7 +94,7 @@ namespace MasterPiece
             if (ContentLoaded == false)
             {
                 ContentLoaded = true;
-                healthBar = ScreenManager.Content.Load<Texture2D>(@"Textures\HealthBar");
+                healthBar = ScreenManager.Content.Load<Texture2D>(@"Textures/HealthBar");
             }
             // The rectangle starts at full bar size; Draw narrows only its width.
             healthRect.Height = healthBar.Height;

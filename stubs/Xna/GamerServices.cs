@@ -1,0 +1,4 @@
+namespace Microsoft.Xna.Framework.GamerServices
+{
+    public static class Guide { }
+}
