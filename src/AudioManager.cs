@@ -1,11 +1,9 @@
-using System;
-using System.Collections.Generic;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
-
 namespace MasterPiece
 {
     public static class AudioManager
     {
+        public static void PlayCue(string name)
+        {
+        }
     }
 }

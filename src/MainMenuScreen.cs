@@ -1,11 +1,16 @@
 using System;
-using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 
 namespace MasterPiece
 {
-    public class MainMenuScreen
+    public class MainMenuScreen : GameScreen
     {
+        MainMenuState menuState;
+
+        public MainMenuScreen(ScreenManager screenManager, MainMenuState menuState)
+            : base(screenManager)
+        {
+            this.menuState = menuState;
+        }
     }
 }

@@ -1,11 +1,27 @@
 using System;
-using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 
 namespace MasterPiece
 {
-    public class WarRoom
+    public class WarRoom : GameScreen
     {
+        public WarState WarState;
+        public int AttackIdx;
+
+        public WarRoom(ScreenManager screenManager, WarState warState)
+            : base(screenManager)
+        {
+            WarState = warState;
+        }
+
+        public int GetNextAttackIndex(int step)
+        {
+            return -1;
+        }
+
+        public void ChangeWarState(WarState warState)
+        {
+            WarState = warState;
+        }
     }
 }
