@@ -72,6 +72,21 @@ namespace MasterPiece
         {
         }
 
+        /// <summary>
+        /// Clears the level's objects and particles.
+        /// </summary>
+        public static void ClearLevel()
+        {
+        }
+
+        /// <summary>
+        /// Leaves the battle or the campaign: the players and the level's objects are cleared and
+        /// the camera goes back to the intro scene.
+        /// </summary>
+        public static void GoToIntro()
+        {
+        }
+
         public static bool CheckAllReady()
         {
             return false;
