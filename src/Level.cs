@@ -62,6 +62,12 @@ namespace MasterPiece
 
         public static void PauseGame(PlayerIndex playerIndex)
         {
+            // Only a battle in progress pauses, so the pause menu's Resume goes back to it. The
+            // in-game screen stays beneath the menu.
+            if (LevelState != LevelState.InProgress)
+                return;
+            ChangeState(LevelState.Paused);
+            ScreenManager.AddScreen(new MainMenuScreen(ScreenManager.ScreenManagerInstance, MainMenuState.PauseMenu));
         }
 
         public static void ResetGame()
