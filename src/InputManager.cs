@@ -40,8 +40,7 @@ namespace MasterPiece
         static GamePadState AddKeyboard(GamePadState pad, KeyboardState keys)
         {
             Buttons buttons = 0;
-            foreach (Buttons button in new[] { Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.Start, Buttons.Back,
-                Buttons.LeftShoulder, Buttons.RightShoulder, Buttons.LeftStick, Buttons.RightStick, Buttons.BigButton })
+            foreach (Buttons button in new[] { Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.Start, Buttons.Back })
                 if (pad.IsButtonDown(button))
                     buttons |= button;
             if (keys.IsKeyDown(Keys.Space) || keys.IsKeyDown(Keys.Enter)) buttons |= Buttons.A;
