@@ -47,12 +47,51 @@ namespace MasterPiece
         public static int Escaped;
         public static InGameScreen InGameScreen;
 
+        /// <summary>
+        /// Builds the terrain and the camera and sets up the intro scene; LevelState stays Paused
+        /// until the loading screen moves on.
+        /// </summary>
         public static void Initialize()
         {
+            Terrain = new Terrain();
+            Camera = new Camera();
+            CreateIntro();
         }
 
+        /// <summary>
+        /// The intro swamp with four free player pads floating in its pond.
+        /// </summary>
+        static void CreateIntro()
+        {
+            ClearLevel();
+            Terrain.CreateIntroMap();
+            for (int i = 0; i < 4; i++)
+            {
+                LillyPad pad = new LillyPad(new Vector3(Terrain.width / 2 - 4.5f + i * 3, 0, 25));
+                pad.State = LillyPadState.PlayerPad;
+                LillyPads.Add(pad);
+            }
+        }
+
+        /// <summary>
+        /// Finds the farthest and nearest Z of the ground in view, where each corner edge of the
+        /// camera's view frustum (two neighbouring side planes) meets the water plane.
+        /// </summary>
         public static void SetMinMaxViewable()
         {
+            Plane ground = new Plane(Vector3.Up, -Terrain.WaterHeight);
+            MinViewableZ = float.MaxValue;
+            MaxViewableZ = float.MinValue;
+            for (int i = 0; i < 4; i++)
+            {
+                Plane a = Camera.viewFrustum[i];
+                Plane b = Camera.viewFrustum[(i + 1) % 4];
+                Vector3 bc = Vector3.Cross(b.Normal, ground.Normal);
+                Vector3 corner = (-a.D * bc - b.D * Vector3.Cross(ground.Normal, a.Normal) - ground.D * Vector3.Cross(a.Normal, b.Normal))
+                    / Vector3.Dot(a.Normal, bc);
+                MinViewableZ = Math.Min(MinViewableZ, corner.Z);
+                MaxViewableZ = Math.Max(MaxViewableZ, corner.Z);
+            }
         }
 
         public static void ChangeState(LevelState levelState)
@@ -77,6 +116,27 @@ namespace MasterPiece
         /// </summary>
         public static void ClearLevel()
         {
+            foreach (LillyPad pad in LillyPads)
+                pad.GoFree();
+            foreach (DragonFly dragonFly in DragonFlys)
+                dragonFly.GoFree();
+            foreach (Tortoise tortoise in Tortoises)
+                tortoise.GoFree();
+
+            ToadWarriors.Clear();
+            DragonFlys.Clear();
+            Tortoises.Clear();
+            Flys.Clear();
+            LillyPads.Clear();
+            Pickups.Clear();
+            MiscObjects.Clear();
+
+            SmokeSystem = new SmokeSystem();
+            ExplosionSystem = new ExplosionSystem();
+            SmallFlareSystem = new SmallFlareSystem();
+            BloodSystem = new BloodSystem();
+            WaterSystem = new WaterSystem();
+            GrassSystem = new GrassSystem();
         }
 
         /// <summary>
@@ -85,6 +145,10 @@ namespace MasterPiece
         /// </summary>
         public static void GoToIntro()
         {
+            Players.Clear();
+            CreateIntro();
+            Camera.CameraState = CameraState.BackToIntro;
+            ChangeState(LevelState.Intro);
         }
 
         public static bool CheckAllReady()
@@ -92,12 +156,85 @@ namespace MasterPiece
             return false;
         }
 
+        /// <summary>
+        /// Moves the camera, every object and every particle, unless the game is paused.
+        /// </summary>
         public static void Update(GameTime gameTime)
         {
+            if (LevelState == LevelState.Paused)
+                return;
+
+            Camera.Update(gameTime);
+
+            UpdateObjects(Players, gameTime);
+            UpdateObjects(ToadWarriors, gameTime);
+            UpdateObjects(DragonFlys, gameTime);
+            UpdateObjects(Tortoises, gameTime);
+            UpdateObjects(Flys, gameTime);
+            UpdateObjects(LillyPads, gameTime);
+            UpdateObjects(Pickups, gameTime);
+            UpdateObjects(MiscObjects, gameTime);
+
+            SmokeSystem.Update(gameTime);
+            ExplosionSystem.Update(gameTime);
+            SmallFlareSystem.Update(gameTime);
+            BloodSystem.Update(gameTime);
+            WaterSystem.Update(gameTime);
+            GrassSystem.Update(gameTime);
         }
 
+        /// <summary>
+        /// Updates a list by index, since updates may add to it, then drops what set Delete.
+        /// </summary>
+        static void UpdateObjects<T>(List<T> objects, GameTime gameTime) where T : GameObject
+        {
+            for (int i = 0; i < objects.Count; i++)
+            {
+                objects[i].Update(gameTime);
+            }
+            objects.RemoveAll(gameObject => gameObject.Delete);
+        }
+
+        static void DrawObjects<T>(List<T> objects) where T : GameObject
+        {
+            foreach (T gameObject in objects)
+            {
+                gameObject.Draw();
+            }
+        }
+
+        /// <summary>
+        /// Draws the objects, then the terrain with its water over anything beneath it, then the
+        /// particles.
+        /// </summary>
         public static void Draw(GameTime gameTime)
         {
+            GraphicsDevice device = Phibian.Graphics.GraphicsDevice;
+            device.BlendState = BlendState.Opaque;
+            device.DepthStencilState = DepthStencilState.Default;
+            device.RasterizerState = RasterizerState.CullCounterClockwise;
+            for (int i = 0; i < 5; i++)
+            {
+                device.SamplerStates[i] = SamplerState.LinearWrap;
+            }
+
+            DrawObjects(Players);
+            DrawObjects(ToadWarriors);
+            DrawObjects(DragonFlys);
+            DrawObjects(Tortoises);
+            DrawObjects(Flys);
+            DrawObjects(LillyPads);
+            DrawObjects(Pickups);
+            DrawObjects(MiscObjects);
+
+            Terrain.Draw(gameTime);
+
+            SmokeSystem.Draw();
+            ExplosionSystem.Draw();
+            SmallFlareSystem.Draw();
+            BloodSystem.Draw();
+            WaterSystem.Draw();
+            GrassSystem.Draw();
         }
     }
 }

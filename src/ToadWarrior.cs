@@ -269,6 +269,13 @@ namespace MasterPiece
                 // and switches to swimming with no gravity, so it floats instead of sinking.
                 if (BoundingSphere.Center.Y <= Terrain.WaterHeight - 0.5f)
                 {
+                    // A frog that lands in the water splashes.
+                    if (!Swimming)
+                    {
+                        for (int i = 0; i < 20; i++)
+                            Level.WaterSystem.AddParticle(BoundingSphere.Center, Vector3.Up);
+                    }
+
                     JumpCount = 0;
 
                     BoundingSphere.Center.Y = Terrain.WaterHeight - 0.5f;
