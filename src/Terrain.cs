@@ -290,7 +290,7 @@ namespace MasterPiece
 
                // Six indices make two triangles.
                waterTriangleCount = indices.Length / 3;
-               waterIndexBuffer = new IndexBuffer(device, typeof(int), indices.Length, BufferUsage.WriteOnly);
+               waterIndexBuffer = new IndexBuffer(device, IndexElementSize.ThirtyTwoBits, indices.Length, BufferUsage.WriteOnly);
                waterIndexBuffer.SetData(indices);                
 
         }
@@ -559,7 +559,7 @@ namespace MasterPiece
 
                     // The buffer holds three ints per triangle and is filled straight from
                     // Triangle values, so Triangle must lay out as exactly three int indices.
-                    workingTerrainType.indexBuffer = new IndexBuffer(device, typeof(int), workingTerrainType.triangleCount * 3, BufferUsage.WriteOnly);
+                    workingTerrainType.indexBuffer = new IndexBuffer(device, IndexElementSize.ThirtyTwoBits, workingTerrainType.triangleCount * 3, BufferUsage.WriteOnly);
                     workingTerrainType.indexBuffer.SetData(trigs);
                 }
             }
@@ -1060,7 +1060,7 @@ namespace MasterPiece
             }
 
             //update the polygonCursor
-            PolygonCursorIndexBuffer = new IndexBuffer(device, typeof(int), PolygonCursorTriangles.Count * 3, BufferUsage.WriteOnly);
+            PolygonCursorIndexBuffer = new IndexBuffer(device, IndexElementSize.ThirtyTwoBits, PolygonCursorTriangles.Count * 3, BufferUsage.WriteOnly);
             PolygonCursorIndexBuffer.SetData(PolygonCursorTriangles.ToArray());
         }
         /// <summary>
