@@ -48,6 +48,11 @@ namespace MasterPiece
         public static InGameScreen InGameScreen;
 
         /// <summary>
+        /// The level is set out from its start down to this Z.
+        /// </summary>
+        static float populatedZ;
+
+        /// <summary>
         /// Builds the terrain and the camera and sets up the intro scene; LevelState stays Paused
         /// until the loading screen moves on.
         /// </summary>
@@ -107,8 +112,158 @@ namespace MasterPiece
         {
         }
 
+        /// <summary>
+        /// Builds the current territory and puts the players above its start, under a still
+        /// camera, with the scenery already in view set out.
+        /// </summary>
         public static void LoadGame()
         {
+            ClearLevel();
+            Terrain.CreateMap(Maps[CurrentLevel]);
+
+            Camera.CameraState = CameraState.None;
+            Camera.cameraTarget = new Vector3(Terrain.MapWidth / 2, 0, Terrain.MapLength - 15);
+            Camera.ForceUpdateView();
+
+            for (int i = 0; i < Players.Count; i++)
+            {
+                Players[i].Position = new Vector3(Terrain.MapWidth / 2 + (i - (Players.Count - 1) / 2f) * 3, 10, Camera.cameraTarget.Z + 3);
+                Players[i].UpdateBounds();
+            }
+
+            populatedZ = MaxViewableZ;
+            PopulateView(false);
+        }
+
+        /// <summary>
+        /// Sets out every row of the level from populatedZ to the far edge of the view.
+        /// </summary>
+        static void PopulateView(bool creatures)
+        {
+            for (; populatedZ > MinViewableZ; populatedZ--)
+            {
+                PopulateRow(populatedZ, creatures);
+            }
+        }
+
+        static Vector3 RandomSpot(float z)
+        {
+            Vector3 spot = new Vector3(Helper.RandomBetween(PlayerXMargin, Terrain.MapWidth - PlayerXMargin), 0, z);
+            spot.Y = Terrain.FindGroundHeight(spot);
+            return spot;
+        }
+
+        /// <summary>
+        /// Sets out one row of the level at random: trees, rocks and grass tufts on land and, when
+        /// creatures is set, flies over land, fish in the water, eggs and toad warriors.
+        /// </summary>
+        static void PopulateRow(float z, bool creatures)
+        {
+            Vector3 spot = RandomSpot(z);
+            if (spot.Y > Terrain.WaterHeight && Random.NextDouble() < 0.3)
+                MiscObjects.Add(new Tree(spot));
+
+            spot = RandomSpot(z);
+            if (spot.Y > Terrain.WaterHeight && Random.NextDouble() < 0.15)
+                MiscObjects.Add(new Rock(spot));
+
+            spot = RandomSpot(z);
+            if (spot.Y > Terrain.WaterHeight && Terrain.TerrainType != Terrain.Desert && Random.NextDouble() < 0.5)
+                GrassSystem.AddParticle(spot + new Vector3(0, 1, 0), Vector3.Zero);
+
+            if (!creatures)
+                return;
+
+            spot = RandomSpot(z);
+            if (Random.NextDouble() < 0.1)
+            {
+                spot.Y = spot.Y > Terrain.WaterHeight ? spot.Y + 1.5f : Terrain.WaterHeight - 0.3f;
+                Flys.Add(new Fly(spot));
+            }
+
+            if (Random.NextDouble() < 0.03)
+                PickUp.TryDropItem(PickUpType.Egg, RandomSpot(z), 1);
+
+            if (Random.NextDouble() < 0.25)
+                AddToadWarrior(RandomSpot(z));
+        }
+
+        /// <summary>
+        /// A toad warrior of a random kind, riding now and then: a lily pad with a torpedo tube on
+        /// the water, or a dragonfly with a rocket launcher or a tortoise with a machine gun.
+        /// Suicide toads carry a time bomb.
+        /// </summary>
+        static void AddToadWarrior(Vector3 spot)
+        {
+            ToadWarrior toad = new ToadWarrior(spot + Vector3.Up);
+            ToadWarriors.Add(toad);
+            if (toad.ToadType == ToadType.Suicide)
+                toad.HumaniodBody.AttachTimeBomb();
+
+            double ride = Random.NextDouble();
+            if (spot.Y < Terrain.WaterHeight && ride < 0.5)
+            {
+                LillyPad pad = new LillyPad(spot);
+                LillyPads.Add(pad);
+                PickUp.AttachNewWeapon(pad, PickUpType.Torpedo);
+                pad.TakeControl(toad);
+            }
+            else if (ride < 0.15)
+            {
+                DragonFly dragonFly = new DragonFly(spot, 1);
+                DragonFlys.Add(dragonFly);
+                PickUp.AttachNewWeapon(dragonFly, PickUpType.RocketLauncher);
+                dragonFly.TakeControl(toad);
+            }
+            else if (ride < 0.3)
+            {
+                Tortoise tortoise = new Tortoise(spot, 1);
+                Tortoises.Add(tortoise);
+                PickUp.AttachNewWeapon(tortoise, PickUpType.MachineGun);
+                tortoise.TakeControl(toad);
+            }
+            toad.SetAttackRange();
+        }
+
+        /// <summary>
+        /// Sets out what comes into view, sets off the time bomb of a suicide toad that reaches a
+        /// player, and ends the level when every player is dead or the view reaches the far end.
+        /// </summary>
+        static void UpdateBattle()
+        {
+            PopulateView(true);
+
+            foreach (ToadWarrior toad in ToadWarriors)
+            {
+                if (toad.ToadType != ToadType.Suicide || toad.Health <= 0)
+                    continue;
+                foreach (Player player in Players)
+                {
+                    if (player.Health > 0 && toad.BoundingSphere.Intersects(player.BoundingSphere))
+                    {
+                        toad.ExplodeTimeBomb(toad);
+                        toad.Health = 0;
+                        toad.Die();
+                        break;
+                    }
+                }
+            }
+
+            if (Players.TrueForAll(player => player.Health <= 0))
+                EndLevel(false);
+            else if (MinViewableZ <= 0)
+                EndLevel(true);
+        }
+
+        /// <summary>
+        /// Stops the level and the camera and leaves the in-game screen for the war room.
+        /// </summary>
+        static void EndLevel(bool victory)
+        {
+            PlayerVictory = victory;
+            ChangeState(LevelState.ClearingStage);
+            Camera.CameraState = CameraState.None;
+            InGameScreen.TransitionOff(new WarRoom(ScreenManager.ScreenManagerInstance, WarState.EndTurn));
         }
 
         /// <summary>
@@ -165,6 +320,17 @@ namespace MasterPiece
                 return;
 
             Camera.Update(gameTime);
+
+            if (LevelState == LevelState.InProgress)
+            {
+                UpdateBattle();
+            }
+            else if (LevelState == LevelState.PlayerDropOff &&
+                Players.TrueForAll(player => player.OnGround || player.Position.Y <= Terrain.WaterHeight))
+            {
+                ChangeState(LevelState.InProgress);
+                Camera.CameraState = CameraState.Follow;
+            }
 
             UpdateObjects(Players, gameTime);
             UpdateObjects(ToadWarriors, gameTime);
