@@ -312,7 +312,8 @@ namespace MasterPiece
         }
 
         /// <summary>
-        /// Moves the camera, every object and every particle, unless the game is paused.
+        /// Moves the camera, every object and every particle, unless the game is paused. Once the
+        /// players have landed the battle starts and the camera follows.
         /// </summary>
         public static void Update(GameTime gameTime)
         {
@@ -320,6 +321,15 @@ namespace MasterPiece
                 return;
 
             Camera.Update(gameTime);
+
+            UpdateObjects(Players, gameTime);
+            UpdateObjects(ToadWarriors, gameTime);
+            UpdateObjects(DragonFlys, gameTime);
+            UpdateObjects(Tortoises, gameTime);
+            UpdateObjects(Flys, gameTime);
+            UpdateObjects(LillyPads, gameTime);
+            UpdateObjects(Pickups, gameTime);
+            UpdateObjects(MiscObjects, gameTime);
 
             if (LevelState == LevelState.InProgress)
             {
@@ -331,15 +341,6 @@ namespace MasterPiece
                 ChangeState(LevelState.InProgress);
                 Camera.CameraState = CameraState.Follow;
             }
-
-            UpdateObjects(Players, gameTime);
-            UpdateObjects(ToadWarriors, gameTime);
-            UpdateObjects(DragonFlys, gameTime);
-            UpdateObjects(Tortoises, gameTime);
-            UpdateObjects(Flys, gameTime);
-            UpdateObjects(LillyPads, gameTime);
-            UpdateObjects(Pickups, gameTime);
-            UpdateObjects(MiscObjects, gameTime);
 
             SmokeSystem.Update(gameTime);
             ExplosionSystem.Update(gameTime);
