@@ -87,9 +87,19 @@ namespace MasterPiece
         {
         }
 
+        /// <summary>
+        /// True once at least one player has joined and every player is Ready.
+        /// </summary>
         public static bool CheckAllReady()
         {
-            return false;
+            if (Players.Count == 0)
+                return false;
+            foreach (Player player in Players)
+            {
+                if (player.ReadyState != ReadyState.Ready)
+                    return false;
+            }
+            return true;
         }
 
         public static void Update(GameTime gameTime)
