@@ -323,7 +323,7 @@ namespace MasterPiece
 
         /// <summary>
         /// Moves the camera, every object and every particle, unless the game is paused. Once the
-        /// players have landed the battle starts and the camera follows.
+        /// living players have landed the battle starts and the camera follows.
         /// </summary>
         public static void Update(GameTime gameTime)
         {
@@ -346,7 +346,7 @@ namespace MasterPiece
                 UpdateBattle();
             }
             else if (LevelState == LevelState.PlayerDropOff &&
-                Players.TrueForAll(player => player.OnGround || player.Position.Y <= Terrain.WaterHeight))
+                Players.TrueForAll(player => player.Health <= 0 || player.OnGround || player.Position.Y <= Terrain.WaterHeight))
             {
                 ChangeState(LevelState.InProgress);
                 Camera.CameraState = CameraState.Follow;

@@ -52,10 +52,10 @@ namespace MasterPiece.Tests
         [Fact]
         public void ViewableRangeLiesAroundTheCameraTarget()
         {
-            Level.Camera.cameraTarget = new Vector3(20, 0, 60);
+            Level.Camera.cameraTarget = new Vector3(20, 0, 10);
             Level.Camera.ForceUpdateView();
 
-            Assert.True(Level.MinViewableZ < 60 && 60 < Level.MaxViewableZ);
+            Assert.True(Level.MinViewableZ < 10 && 10 < Level.MaxViewableZ);
         }
 
         [Fact]
