@@ -19,6 +19,11 @@ namespace MasterPiece.Tests
     {
         public static Phibian Game;
 
+        /// <summary>
+        /// Whether the game, started as a user starts it, reached the main menu.
+        /// </summary>
+        public static bool StartedToMainMenu;
+
         static readonly MethodInfo setKeys = typeof(Keyboard).GetMethod("SetKeys", BindingFlags.NonPublic | BindingFlags.Static);
 
         public GameFixture()
@@ -28,7 +33,12 @@ namespace MasterPiece.Tests
                 Environment.SetEnvironmentVariable("MASTERPIECE_STORAGE",
                     System.IO.Path.Combine(System.IO.Path.GetTempPath(), "masterpiece-tests-" + Environment.ProcessId));
                 Game = new Phibian();
-                Game.RunOneFrame();
+                for (int i = 0; i < 600 && !StartedToMainMenu; i++)
+                {
+                    Game.RunOneFrame();
+                    StartedToMainMenu = ScreenManager.ScreenManagerInstance.GetScreens()[^1] is MainMenuScreen &&
+                        Level.LevelState == LevelState.Intro;
+                }
             }
         }
 

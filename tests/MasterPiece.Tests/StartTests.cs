@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 namespace MasterPiece.Tests
@@ -6,18 +5,12 @@ namespace MasterPiece.Tests
     [Collection("Game")]
     public class StartTests
     {
-        readonly GameFixture game;
-
-        public StartTests(GameFixture game)
-        {
-            this.game = game;
-        }
+        public StartTests(GameFixture game) { }
 
         [Fact]
         public void LoadingScreenHandsOnToTheMainMenu()
         {
-            game.StepUntil(() => ScreenManager.ScreenManagerInstance.GetScreens().LastOrDefault() is MainMenuScreen);
-            Assert.Equal(LevelState.Intro, Level.LevelState);
+            Assert.True(GameFixture.StartedToMainMenu);
         }
     }
 }
