@@ -222,9 +222,9 @@ namespace MasterPiece
         {
             float time = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
-            // In player select, every territory is faded in turn, walking the list by index. After
-            // the last one the screen moves on to player select again.
-            if (this.WarRoom.WarState == WarState.PlayerSelect && this.ScreenState == ScreenState.Active)
+            // In map assignment, every territory is faded in turn, walking the list by index. After
+            // the last one the screen moves on to player select.
+            if (this.WarRoom.WarState == WarState.AssignMaps && this.ScreenState == ScreenState.Active)
             {
                 if (MapToConvert != null)
                 {

@@ -38,7 +38,7 @@ namespace MasterPiece
         public static float MinViewableZ;
         public static float MaxViewableZ;
 
-        public static List<Map> Maps = new List<Map>();
+        public static List<Map> Maps = Map.LoadMaps();
         public static int CurrentLevel;
         public static bool PlayerVictory;
         public static List<HighScore> HighScores = new List<HighScore>();
@@ -64,8 +64,23 @@ namespace MasterPiece
         {
         }
 
+        /// <summary>
+        /// Starts a new campaign for the joined players: their scores, the multiplier and the
+        /// escapes start over, the level is cleared, and the high-score table keeps the last
+        /// campaign's entries as they are.
+        /// </summary>
         public static void ResetGame()
         {
+            foreach (Player player in Players)
+            {
+                player.Score = 0;
+                player.DisplayScore = 0;
+            }
+            foreach (HighScore highScore in HighScores)
+                highScore.player = null;
+            Multiplier = 1;
+            Escaped = 0;
+            ClearLevel();
         }
 
         public static void LoadGame()
