@@ -24,7 +24,6 @@ namespace MasterPiece
         {
             WarState = warState;
             AttackIdx = Level.CurrentLevel;
-            IsPopup = true;
         }
 
         public override void LoadContent()
