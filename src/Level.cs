@@ -321,13 +321,24 @@ namespace MasterPiece
             ChangeState(LevelState.Intro);
         }
 
+        /// <summary>
+        /// True once at least one player has joined and every player is Ready.
+        /// </summary>
         public static bool CheckAllReady()
         {
-            return false;
+            if (Players.Count == 0)
+                return false;
+            foreach (Player player in Players)
+            {
+                if (player.ReadyState != ReadyState.Ready)
+                    return false;
+            }
+            return true;
         }
 
         /// <summary>
-        /// Moves the camera, every object and every particle, unless the game is paused.
+        /// Moves the camera, every object and every particle, unless the game is paused. Once the
+        /// players have landed the battle starts and the camera follows.
         /// </summary>
         public static void Update(GameTime gameTime)
         {
@@ -335,6 +346,15 @@ namespace MasterPiece
                 return;
 
             Camera.Update(gameTime);
+
+            UpdateObjects(Players, gameTime);
+            UpdateObjects(ToadWarriors, gameTime);
+            UpdateObjects(DragonFlys, gameTime);
+            UpdateObjects(Tortoises, gameTime);
+            UpdateObjects(Flys, gameTime);
+            UpdateObjects(LillyPads, gameTime);
+            UpdateObjects(Pickups, gameTime);
+            UpdateObjects(MiscObjects, gameTime);
 
             if (LevelState == LevelState.InProgress)
             {
@@ -346,15 +366,6 @@ namespace MasterPiece
                 ChangeState(LevelState.InProgress);
                 Camera.CameraState = CameraState.Follow;
             }
-
-            UpdateObjects(Players, gameTime);
-            UpdateObjects(ToadWarriors, gameTime);
-            UpdateObjects(DragonFlys, gameTime);
-            UpdateObjects(Tortoises, gameTime);
-            UpdateObjects(Flys, gameTime);
-            UpdateObjects(LillyPads, gameTime);
-            UpdateObjects(Pickups, gameTime);
-            UpdateObjects(MiscObjects, gameTime);
 
             SmokeSystem.Update(gameTime);
             ExplosionSystem.Update(gameTime);
