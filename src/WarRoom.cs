@@ -38,7 +38,6 @@ namespace MasterPiece
         /// </summary>
         public override void SetActive()
         {
-            Level.ChangeState(LevelState.WarRoom);
             ChangeWarState(WarState);
             base.SetActive();
         }

@@ -18,11 +18,12 @@ namespace MasterPiece.Tests
         }
 
         /// <summary>
-        /// Clears earlier war rooms, sets which territories the players hold and opens a war room
-        /// in the given state, stepped until its room is on screen.
+        /// Clears earlier war rooms, takes the shipped territories, sets which ones the players
+        /// hold and opens a war room in the given state, stepped until its room is on screen.
         /// </summary>
         WarRoom Open(WarState warState, params int[] held)
         {
+            Level.Maps = Map.LoadMaps();
             foreach (GameScreen screen in ScreenManager.ScreenManagerInstance.GetScreens())
                 if (screen is WarRoom || screen is InnerWarRoom || screen is StageStartScreen)
                     ScreenManager.RemoveScreen(screen);
