@@ -5,9 +5,9 @@ using Microsoft.Xna.Framework.Graphics;
 namespace MasterPiece
 {
     /// <summary>
-    /// The campaign between battles. Each war state but the last ones is shown by an
-    /// InnerWarRoom, which hands the next state back through ChangeWarState; AtWar leaves for the
-    /// battle and Quit for the main menu.
+    /// The campaign between battles. AssignMaps, PlayerSelect and EndTurn are each shown by an
+    /// InnerWarRoom, which hands the next state back through ChangeWarState; Reset starts the
+    /// campaign over, AtWar leaves for the battle and Quit for the main menu.
     /// </summary>
     public class WarRoom : GameScreen
     {
