@@ -75,7 +75,7 @@ namespace MasterPiece.Tests
             Level.Multiplier = 2;
 
             // The toad rides a pad straight ahead in the pond, so it neither jumps nor sinks.
-            LillyPad toadPad = new LillyPad(player.LillyPad.Position - new Vector3(0, 0, 8));
+            LillyPad toadPad = new LillyPad(player.LillyPad.Position - new Vector3(0, 0, 6));
             Level.LillyPads.Add(toadPad);
             ToadWarrior toad = new ToadWarrior(toadPad.Position);
             toadPad.TakeControl(toad);
@@ -110,6 +110,25 @@ namespace MasterPiece.Tests
 
             Assert.True(fly.IsAte);
             Assert.Equal(player.MaxHealth, player.Health);
+        }
+
+        [Fact]
+        public void AFrogHatchesAnEggRidesWhatHatchesAndFiresItsWeapon()
+        {
+            Player player = StartBattleOnPad();
+            Level.Pickups.Add(new Egg(player.LillyPad.Position));
+            game.Step();
+
+            Assert.Null(player.LillyPad);
+            Assert.True(player.DragonFly != null || player.Tortoise != null);
+
+            // A new machine gun fires only once 0.15 s have passed.
+            game.Step(10);
+            game.Press(Keys.Y);
+            if (player.DragonFly != null)
+                Assert.Contains(Level.MiscObjects, o => o is Rocket);
+            else
+                Assert.NotEmpty(((MachineGun)player.Tortoise.Weapon).Bullets);
         }
     }
 }
