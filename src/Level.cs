@@ -102,6 +102,12 @@ namespace MasterPiece
         public static void ChangeState(LevelState levelState)
         {
             LevelState = levelState;
+            // Player select brings the camera round to the pads; going back returns it to the
+            // intro's orbit.
+            if (levelState == LevelState.PlayerSelect)
+                Camera.CameraState = CameraState.MoveToSelect;
+            else if (levelState == LevelState.Intro && Camera.CameraState == CameraState.MoveToSelect)
+                Camera.CameraState = CameraState.BackToIntro;
         }
 
         public static void PauseGame(PlayerIndex playerIndex)
@@ -150,6 +156,9 @@ namespace MasterPiece
             {
                 Players[i].Position = new Vector3(Terrain.MapWidth / 2 + (i - (Players.Count - 1) / 2f) * 3, 10, Camera.cameraTarget.Z + 3);
                 Players[i].UpdateBounds();
+                // A frog that died in the last battle comes back for this one.
+                Players[i].Health = Players[i].MaxHealth;
+                Players[i].HumaniodBody.SetState(HumaniodBody.ActionState.None);
             }
 
             populatedZ = MaxViewableZ;

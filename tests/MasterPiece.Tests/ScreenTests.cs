@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using MasterPiece;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -100,6 +101,8 @@ namespace MasterPiece.Tests
         public void PauseMenuResumesTheBattleAndQuitsToTheMainMenu()
         {
             Level.Players.Clear();
+            Level.Players.Add(new Player(PlayerIndex.One, SlotNumber.Slot1));
+            Level.LoadGame();
             ShowOnly(new InGameScreen(Manager));
             Level.ChangeState(LevelState.InProgress);
             game.Press(Keys.P);
