@@ -363,6 +363,10 @@ namespace MasterPiece
                     }
                 }
 
+                // The view scrolls on, and a frog on foot is kept inside it.
+                if (Level.LevelState == LevelState.InProgress)
+                    BoundingSphere.Center.Z = MathHelper.Clamp(BoundingSphere.Center.Z, Level.MinViewableZ + 1, Level.MaxViewableZ - 1);
+
                 UpdatePosition();
             }
         }
