@@ -130,7 +130,7 @@ namespace MasterPiece
                 Vector3 right = (cameraWorld.Right * (float)Math.Cos(rotation) + cameraWorld.Up * (float)Math.Sin(rotation)) * half;
                 Vector3 up = (cameraWorld.Up * (float)Math.Cos(rotation) - cameraWorld.Right * (float)Math.Sin(rotation)) * half;
 
-                // Fades in quickly and out slowly, as the particles of the XNA samples do.
+                // Fades in quickly and out slowly over the particle's life.
                 Color color = new Color(particle.Color, particle.Color.A / 255f * MathHelper.Clamp(age * (1 - age) * (1 - age) * 6.7f, 0, 1));
 
                 vertices[i * 4] = new VertexPositionColorTexture(particle.Position - right + up, color, new Vector2(0, 0));
