@@ -54,9 +54,9 @@ namespace MasterPiece
         }
         public void HitCallBack(Creature creature, BoundingSphere sphere)
         {
-            // The fraction is distance over radius. At the centre it gives 100, at 3 of 6 units it
-            // gives 150, and at the edge 200. The result is truncated to int.
-            int dmg = (int)MathHelper.Lerp(DamageLow, DamageHigh, Vector3.Distance(creature.BoundingSphere.Center,sphere.Center)/sphere.Radius);
+            // The fraction is distance over radius. At the centre it gives 200, at 3 of 6 units it
+            // gives 150, and at the edge 100. The result is truncated to int.
+            int dmg = (int)MathHelper.Lerp(DamageHigh, DamageLow, Vector3.Distance(creature.BoundingSphere.Center,sphere.Center)/sphere.Radius);
             creature.TakeDamage(Owner, dmg, (creature.BoundingSphere.Center + sphere.Center) / 2f);
             if (creature.Health <= 0)
             {

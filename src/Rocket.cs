@@ -52,9 +52,9 @@ namespace MasterPiece
 
         public void HitCallBack(Creature creature, BoundingSphere sphere)
         {
-            // Damage runs from 100 at the blast centre to 150 at the edge of the 4-unit radius,
+            // Damage runs from 150 at the blast centre to 100 at the edge of the 4-unit radius,
             // e.g. 2 units away gives 125.
-            int damage = (int)MathHelper.Lerp(100, 150,
+            int damage = (int)MathHelper.Lerp(150, 100,
                 Vector3.Distance(creature.BoundingSphere.Center, sphere.Center) / sphere.Radius);
             creature.TakeDamage(Owner, damage, (creature.BoundingSphere.Center + sphere.Center) / 2);
             if (creature.Health <= 0)

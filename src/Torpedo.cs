@@ -66,9 +66,9 @@ namespace MasterPiece
 
         public void HitCallBack(Creature creature, BoundingSphere sphere)
         {
-            // Damage goes from 75 at the blast centre to 150 at the radius. Lerp does not clamp,
-            // so with radius 4, a distance of 2 gives 112 and a distance of 5 gives 168.
-            int damage = (int)MathHelper.Lerp(75, 150, 
+            // Damage goes from 150 at the blast centre to 75 at the radius. Lerp does not clamp,
+            // so with radius 4, a distance of 2 gives 112 and a distance of 5 gives 56.
+            int damage = (int)MathHelper.Lerp(150, 75, 
                 Vector3.Distance(creature.BoundingSphere.Center,
                     sphere.Center) / sphere.Radius);
 

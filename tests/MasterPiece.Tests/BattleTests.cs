@@ -97,6 +97,26 @@ namespace MasterPiece.Tests
             Assert.True(player.Health < player.MaxHealth);
         }
 
+        [Fact]
+        public void BlastsHurtACreatureAtTheCentreMoreThanOneAtTheEdge()
+        {
+            Level.GoToIntro();
+            Vector3 centre = new Vector3(20, 2, 40);
+            Player owner = new Player(PlayerIndex.One, SlotNumber.Slot1);
+            CreaturHitCallback[] blasts = { new Bomb(centre).HitCallBack,
+                new Rocket(owner, centre, Matrix.Identity).HitCallBack, new Torpedo(owner, centre).HitCallBack };
+            foreach (CreaturHitCallback blast in blasts)
+            {
+                ToadWarrior atCentre = new ToadWarrior(centre) { Health = 1000 };
+                ToadWarrior nearEdge = new ToadWarrior(centre + new Vector3(3, 0, 0)) { Health = 1000 };
+                atCentre.UpdateBounds();
+                nearEdge.UpdateBounds();
+                blast(atCentre, new BoundingSphere(centre, 4));
+                blast(nearEdge, new BoundingSphere(centre, 4));
+                Assert.True(atCentre.Health < nearEdge.Health);
+            }
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
