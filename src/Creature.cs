@@ -73,9 +73,8 @@ namespace MasterPiece
 
                 foreach (Creature creature in Level.ToadWarriors)
                 {
-                    // The angle is measured to the warrior's position vector, not to the direction
-                    // from this creature to it.
-                    diffDegrees = Math.Abs(Helper.FindAngleBetween(Helper.Vector3to2(creature.Position),Helper.Vector3to2(forward)));
+                    // The angle is measured to the direction from this creature to the warrior.
+                    diffDegrees = Math.Abs(Helper.FindAngleBetween(Helper.Vector3to2(creature.Position - Position),Helper.Vector3to2(forward)));
                         
                     if (diffDegrees < minDegrees && diffDegrees <= degreeThreshold)
                     {

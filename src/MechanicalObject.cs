@@ -313,11 +313,11 @@ namespace MasterPiece
         {
             if (ElapsedAnimationTime >= animation.AnimationTime)
             {
-                if (AnimCallback != null)
+                if (AnimCallback != null && animation.NextAnimation != null)
                     AnimCallback(animation);
 
-                // With a next animation the callback runs once; when the chain ends it runs twice
-                // for the same animation, so callbacks should tolerate repeats.
+                // The callback runs once: before the next animation starts, or, when the chain
+                // ends, after CurrentAnimation is cleared.
                 if (animation.NextAnimation != null)
                 {
                     CurrentAnimation = animation.NextAnimation;

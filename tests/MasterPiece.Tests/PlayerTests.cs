@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using MasterPiece;
 using Microsoft.Xna.Framework;
@@ -66,6 +68,30 @@ namespace MasterPiece.Tests
 
             Level.Players[1].ReadyState = ReadyState.Ready;
             Assert.True(Level.CheckAllReady());
+        }
+
+        [Fact]
+        public void APlayerAimsAtTheToadAheadOfIt()
+        {
+            Level.GoToIntro();
+            Player player = new Player(PlayerIndex.One, SlotNumber.Slot1) { Position = new Vector3(20, 0, 40) };
+            Level.ToadWarriors.Add(new ToadWarrior(new Vector3(20, 3, 34)));
+
+            Assert.Equal(3, player.GetTargetYPos(Vector3.Forward, 10));
+        }
+
+        [Fact]
+        public void AThrowCallsBackOnceAStepAndLeavesTheArmsAtRest()
+        {
+            FrogArms arms = new FrogArms();
+            List<AnimEnum> steps = new List<AnimEnum>();
+            arms.CreatureCallBack = animation => steps.Add(animation.ID);
+            arms.SetState(FrogArms.ActionState.ThrowingLeft);
+            for (int i = 0; i < 30; i++)
+                arms.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0)));
+
+            Assert.Equal(new[] { AnimEnum.FrogArm_Throw1, AnimEnum.FrogArm_Throw2 }, steps);
+            Assert.Equal(FrogArms.ActionState.None, arms.State);
         }
 
         [Fact]
