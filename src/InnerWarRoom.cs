@@ -125,11 +125,6 @@ namespace MasterPiece
                     }
                 }
 
-                // The table is trimmed so that, after the new players are added, it holds at most
-                // 19 entries. For example, with 2 new players it keeps 17 old ones.
-                int count1 = 20 - 1 - playerList.Count;
-                if (Level.HighScores.Count > count1) Level.HighScores.RemoveRange(count1, Level.HighScores.Count - count1);
-
                 foreach (Player player in playerList)
                 {
                     HighScore hs = new HighScore(player.Initials, player.Score);
@@ -139,6 +134,10 @@ namespace MasterPiece
 
                 // Sorting relies on HighScore's own comparison to set the order.
                 Level.HighScores.Sort();
+
+                // The sorted table is trimmed to at most 19 entries, so the lowest scores drop off.
+                int count1 = 20 - 1;
+                if (Level.HighScores.Count > count1) Level.HighScores.RemoveRange(count1, Level.HighScores.Count - count1);
 
                 //Save high scores
                 if (Phibian.StorageDevice != null && Phibian.StorageDevice.IsConnected)

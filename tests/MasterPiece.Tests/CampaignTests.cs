@@ -137,6 +137,7 @@ namespace MasterPiece.Tests
             Phibian.TryShowStorage(PlayerIndex.One);
             Assert.Equal(19, Level.HighScores.Count);
             Assert.Contains(Level.HighScores, hs => hs.Initials == "P1" && hs.Score == 125);
+            Assert.Equal(70, Level.HighScores[^1].Score);
             Assert.Equal(Level.HighScores.OrderByDescending(hs => hs.Score).Select(hs => hs.Score),
                 Level.HighScores.Select(hs => hs.Score));
         }
