@@ -116,8 +116,8 @@ namespace MasterPiece
             Vector2 c = b1 - a1;
 
             float denominator = -vectorA.X * vectorB.Y + vectorB.X * vectorA.Y;
-            ta = (vectorB.Y * c.X + vectorB.X * c.Y) / denominator;
-            tb = -(vectorA.Y * c.X + vectorA.X * c.Y) / denominator;
+            ta = (-vectorB.Y * c.X + vectorB.X * c.Y) / denominator;
+            tb = -(vectorA.Y * c.X - vectorA.X * c.Y) / denominator;
 
             // ta and tb are the fractions along each segment, and endpoints count as a hit.
             // Parallel segments give a zero denominator; the infinite or NaN values then fail the

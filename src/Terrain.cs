@@ -472,6 +472,7 @@ namespace MasterPiece
         }
         public void SetVertexBuffer()
         {
+            if (vertexBuffer != null) vertexBuffer.Dispose();
             vertexBuffer = new VertexBuffer(device, typeof(VertexMultitextured), vertexArray.Length, BufferUsage.WriteOnly);
             vertexBuffer.SetData(vertexArray);
         }
@@ -500,9 +501,10 @@ namespace MasterPiece
                     }
                     else
                     {
-                        // At -5 or below only the fourth texture shows. The other weights keep
-                        // whatever values they already held.
-                        vertexArray[x + z * width].TexWeights.W = 1;
+                        // At -5 or below only the fourth texture shows; the other weights are
+                        // cleared, so a vertex lowered since the last setup keeps none of its old
+                        // ones.
+                        vertexArray[x + z * width].TexWeights = new Vector4(0, 0, 0, 1);
                     }
 
                     // The weights are divided by their total so they always sum to 1 before the
@@ -732,17 +734,12 @@ namespace MasterPiece
                 }
             }
 
-            // If all vertices were already level, or levelling is off, the whole polygon shifts by
-            // y. For example, flat at 2 with y = +1 becomes 3.
-            if (!touchedHeight)
-            {
-                LowestHeight += workingPoly.y;
-            }
-
+            // If all vertices were already level, or levelling is off, each vertex shifts by y.
+            // For example, vertices at 2 and 3 with y = +1 become 3 and 4.
             foreach (int i in vertIndices)
             {
                 index = i;
-                vertexArray[index].Position.Y = LowestHeight;
+                vertexArray[index].Position.Y = touchedHeight ? LowestHeight : vertexArray[index].Position.Y + workingPoly.y;
             }
             // Only positions change here, so only the vertex buffer is rebuilt. Normals and
             // texture weights keep their old values until RebuildTerrain runs.
@@ -778,16 +775,17 @@ namespace MasterPiece
         
         public void SetVertexNormals()
         {
-            for (int z = 0; z < width; z++)
+            for (int z = 0; z < length; z++)
             {
-                for (int x = 0; x < length; x++)
+                for (int x = 0; x < width; x++)
                 {
                     VertexMultitextured workingVertex = vertexArray[x + z * width];
-                    if (z > 0 && x > 0 && z < width - 1 && x < length - 1)
+                    if (z > 0 && x > 0 && z < length - 1 && x < width - 1)
                     {
                         Vector3 side1 = vertexArray[x + (z + 1) * width].Position - vertexArray[x + (z - 1) * width].Position;
                         Vector3 side2 = vertexArray[x + 1 + z * width].Position - vertexArray[x - 1 + z * width].Position;
-                        workingVertex.Normal = -Vector3.Cross(side1, side2);
+                        // +Z crossed with +X points up, as the normals SetTriangleBuffer sums do.
+                        workingVertex.Normal = Vector3.Cross(side1, side2);
                         workingVertex.Normal.Normalize();
                     }
                     vertexArray[x + z * width] = workingVertex;

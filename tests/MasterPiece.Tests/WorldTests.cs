@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using MasterPiece;
 using Microsoft.Xna.Framework;
@@ -47,6 +48,36 @@ namespace MasterPiece.Tests
 
             Assert.True(dropped.OnGround);
             Assert.Equal(Level.Terrain.FindGroundHeight(dropped.BoundingSphere.Center) + 0.5f, dropped.BoundingSphere.Center.Y, 3);
+        }
+
+        [Fact]
+        public void APolygonRaisedWithoutLevellingKeepsItsShapeAndNormalsReachEveryRow()
+        {
+            // The intro terrain is 80 wide and 90 long; row 85 lies past its width.
+            Terrain terrain = Level.Terrain;
+            int[] corners = { 10 + 85 * Terrain.width, 10 + 86 * Terrain.width, 11 + 85 * Terrain.width };
+            for (int i = 0; i < 3; i++)
+                terrain.vertexArray[corners[i]].Position.Y = i + 1;
+            Polygon polygon = new Polygon { x = 10, z = 85, y = 1, triangles = new List<Triangle> { new Triangle { v1 = 0, v2 = 1, v3 = 2 } } };
+            terrain.AdjustPolygonHeight(polygon, false);
+            Assert.Equal(new float[] { 2, 3, 4 }, corners.Select(c => terrain.vertexArray[c].Position.Y));
+
+            terrain.SetVertexNormals();
+            for (int z = 1; z < Terrain.length - 1; z++)
+                for (int x = 1; x < Terrain.width - 1; x++)
+                {
+                    Vector3 normal = terrain.vertexArray[x + z * Terrain.width].Normal;
+                    Assert.True(normal.Y > 0 && System.Math.Abs(normal.Length() - 1) < 1e-4f, "normal at " + x + ", " + z);
+                }
+        }
+
+        [Fact]
+        public void CrossingSegmentsMeetHalfwayAlongEach()
+        {
+            float ta = 0, tb = 0;
+            Assert.True(Helper.LinesIntersect(new Vector2(0, 0), new Vector2(2, 0), new Vector2(1, -1), new Vector2(1, 1), ref ta, ref tb));
+            Assert.Equal(0.5f, ta);
+            Assert.Equal(0.5f, tb);
         }
 
         [Fact]
