@@ -196,11 +196,10 @@ namespace MasterPiece
             SetPosition(position);
 
 
-            // Both writes set KeyFrame1, so both key frames stay at 0 and the Z rotation never
-            // changes.
+            // One spin turns the barrels a full 360 degrees about Z.
             SpinFire = new Animation(.5f,null,null);
             SpinFire.KeyFrame1.RotationDegees.Z = 0;
-            SpinFire.KeyFrame1.RotationDegees.Z = 360;
+            SpinFire.KeyFrame2.RotationDegees.Z = 360;
             SpinFire.NextAnimation = SpinFire;
         }
 

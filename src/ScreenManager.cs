@@ -197,7 +197,9 @@ namespace MasterPiece
         /// </summary>
         protected override void LoadContent()
         {
-            // Create a SpriteBatch insatnce for the screen manager to share with all Screens
+            // Create a SpriteBatch insatnce for the screen manager to share with all Screens,
+            // releasing the one an earlier call made
+            if (SpriteBatch != null) SpriteBatch.Dispose();
             SpriteBatch = new SpriteBatch(Phibian.Graphics.GraphicsDevice);
 
             // Load the Hud font

@@ -63,8 +63,8 @@ namespace MasterPiece
             }
 
             // The pitch comes from Y over Z. When direction.Z is zero this divides by zero and
-            // Atan gives plus or minus 90 degrees.
-            float angel = (float)Math.Atan(direction.Y / direction.Z);
+            // Atan gives plus or minus 90 degrees; a level throw (Y zero) has no pitch.
+            float angel = direction.Y == 0 ? 0 : (float)Math.Atan(direction.Y / direction.Z);
             angel = -angel;
             LocalRotationMatrix *= Matrix.CreateRotationX(angel);
             Owner = owner;
